@@ -1,0 +1,56 @@
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+/// <summary>
+/// A side panel that shows the title and picture of the chosen frame.
+/// </summary>
+public class BrandPanel : IntePanel
+{
+    private ImageFrame currentFrame;
+
+    [Tooltip("Pole tytułu danej ramki")]
+    public Text title;
+    [Tooltip("Pole zdjecia uzytego w ramce")]
+    public Image image;
+
+    void Start()
+    {
+    }
+
+    void OnDestroy()
+    {
+    }
+
+    void OnImageFrameSelected(ImageFrame frame)
+    {
+        currentFrame = frame;
+        Refresh();
+        if (frame)
+        {
+            Show();
+        }
+        else
+        {
+            Hide();
+        }
+    }
+
+    void OnImageFrameChanged(ImageFrame frame)
+    {
+        currentFrame = frame;
+        Refresh();
+    }
+
+    void Refresh()
+    {
+        if (!currentFrame) return;
+
+        title.text = currentFrame.title;
+
+        Texture tex = currentFrame.GetComponent<Renderer>().material.mainTexture;
+        // Makes a new sprite on every refresh; the cast requires the frame texture to be a
+        // Texture2D.
+        image.sprite = Sprite.Create((Texture2D)tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+    }
+}
