@@ -45,9 +45,24 @@ public class TouchCameraBase : MonoBehaviour {
 	protected delegate void UpdateBase();
 	protected UpdateBase updateBase;
 	
-	void Start () {
+	// Awake, since the subclasses' own Start hides a Start here.
+	void Awake () {
 		rotation = transform.localRotation.eulerAngles;
 		
+	}
+
+	void OnEnable () {
+		LeanTouch.OnFingerSwipe += OnSwipe;
+		LeanTouch.OnDrag += OnDrag;
+		LeanTouch.OnPinch += OnPinch;
+		LeanTouch.OnFingerTap += OnFingerTap;
+	}
+
+	void OnDisable () {
+		LeanTouch.OnFingerSwipe -= OnSwipe;
+		LeanTouch.OnDrag -= OnDrag;
+		LeanTouch.OnPinch -= OnPinch;
+		LeanTouch.OnFingerTap -= OnFingerTap;
 	}
 	
 	void Update () {
