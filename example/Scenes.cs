@@ -85,7 +85,7 @@ public static class Scenes
         InteCamera inte = cam.gameObject.AddComponent<InteCamera>();
         inte.pivotPoint = inte.resetPosition = new Vector3(0, 0.5f, 0);
         inte.resetRotation = cam.transform.eulerAngles;
-        inte.resetZoom = Vector3.Distance(cam.transform.position, inte.pivotPoint);
+        inte.resetZoom = inte.distance = Vector3.Distance(cam.transform.position, inte.pivotPoint);
         inte.doubleClickReset = true;
         new GameObject("EventSystem", typeof(EventSystem));
 

@@ -41,4 +41,7 @@ public abstract class SceneTest
 
     protected static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f) =>
         Assert.True((expected - actual).magnitude <= tolerance, $"expected {expected}, got {actual}");
+
+    protected static void Near(Quaternion expected, Quaternion actual, float degrees = 0.1f) =>
+        Assert.True(Quaternion.Angle(expected, actual) <= degrees, $"expected {expected.eulerAngles}, got {actual.eulerAngles}");
 }

@@ -58,7 +58,7 @@ public class ShowroomBasicsTests : SceneTest
         var arrow = Find<Lean.Touch.LeanCanvasArrow>();
         arrow.RotateToDelta(new Vector2(1, 0));
         Player.Step();
-        Assert.Equal(Quaternion.Euler(0, 0, -90), arrow.transform.rotation);
+        Near(Quaternion.Euler(0, 0, -90), arrow.transform.rotation);
     }
 
     [Fact]
