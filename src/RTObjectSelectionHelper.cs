@@ -20,6 +20,7 @@ public class RTObjectSelectionHelper : MonoSingleton<RTObjectSelectionHelper>
     void Start()
     {
         MonoSingleton<RTObjectSelection>.Get.PreSelectCustomize += OnPreSelectCustomize;
+        MonoSingleton<RTObjectSelection>.Get.SelectionChanged += SelectionChanged;
     }
 
     void Update()
