@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -34,6 +35,16 @@ public abstract class SceneTest
     {
         Aim(world);
         Press(KeyCode.Mouse0);
+    }
+
+    /// <summary>What the action logged.</summary>
+    protected static string Logged(Action action)
+    {
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try { action(); } finally { Console.SetOut(console); }
+        return log.ToString();
     }
 
     protected static void Near(float expected, float actual, float tolerance = 1e-3f) =>
