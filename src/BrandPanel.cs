@@ -16,10 +16,14 @@ public class BrandPanel : IntePanel
 
     void Start()
     {
+        RTObjectSelectionHelper.ImageFrameSelected += OnImageFrameSelected;
+        RTObjectSelectionHelper.ImageFrameChanged += OnImageFrameChanged;
     }
 
     void OnDestroy()
     {
+        RTObjectSelectionHelper.ImageFrameSelected -= OnImageFrameSelected;
+        RTObjectSelectionHelper.ImageFrameChanged -= OnImageFrameChanged;
     }
 
     void OnImageFrameSelected(ImageFrame frame)

@@ -47,9 +47,8 @@ public class RTObjectSelectionHelper : MonoSingleton<RTObjectSelectionHelper>
     {
         // Call only when something is selected; index 0 is read with no count check.
         GameObject go = MonoSingleton<RTObjectSelection>.Get.SelectedObjects[0];
-        // If the selected object is the handle rather than the frame, GetComponent finds nothing
-        // and nothing happens.
-        ImageFrame imageFrame = go.GetComponent<ImageFrame>();
+        // The selection may be the frame or its handle, a child of the frame.
+        ImageFrame imageFrame = go.GetComponentInParent<ImageFrame>();
         if (imageFrame)
         {
             imageFrame.Clear();
@@ -70,7 +69,7 @@ public class RTObjectSelectionHelper : MonoSingleton<RTObjectSelectionHelper>
             GameObject go = MonoSingleton<RTObjectSelection>.Get.SelectedObjects[0];
             // The frame is captured now, because the image loads later and the selection may
             // change meanwhile.
-            ImageFrame frame = go.GetComponent<ImageFrame>();
+            ImageFrame frame = go.GetComponentInParent<ImageFrame>();
 
             var opt = new LLOptions()
                 .setOnLoad(
@@ -87,7 +86,7 @@ public class RTObjectSelectionHelper : MonoSingleton<RTObjectSelectionHelper>
     public void ResetImageFrame()
     {
         GameObject go = MonoSingleton<RTObjectSelection>.Get.SelectedObjects[0];
-        ImageFrame imageFrame = go.GetComponent<ImageFrame>();
+        ImageFrame imageFrame = go.GetComponentInParent<ImageFrame>();
         if (imageFrame)
         {
             imageFrame.Reset();
@@ -173,7 +172,7 @@ public class RTObjectSelectionHelper : MonoSingleton<RTObjectSelectionHelper>
         if (args.ObjectsWhichWereSelected.Count == 1 && args.ObjectsWhichWereSelected[0].tag == "ImageFrame")
         {
             Debug.Log("Selected(" + args.ObjectsWhichWereSelected[0] + ")");
-            ImageFrame frame = args.ObjectsWhichWereSelected[0].GetComponent<ImageFrame>();
+            ImageFrame frame = args.ObjectsWhichWereSelected[0].GetComponentInParent<ImageFrame>();
             if (ImageFrameSelected != null)
                 ImageFrameSelected(frame);
         }
