@@ -28,7 +28,7 @@ namespace Norlador {
         }
 
         private void Check () {
-            if(prefab.type == NorladorElement.Types.rodOther) {
+            if(transform.parent.GetComponent<NorladorElement>().type == NorladorElement.Types.rodOther) {
                 // For rodOther the parent is stretched along z, so 0.097 is divided by that scale
                 // to get parent-local units. Parent z scale 2 gives 0.0485, which puts this at
                 // local z 1.0485.
