@@ -211,6 +211,7 @@ public static class Scenes
         GameObject head = Make("Head", prefabs, Vector3.zero, Vector3.one, typeof(BoxCollider), typeof(cakeslice.Outline), typeof(HeadElement));
         head.GetComponent<BoxCollider>().size = Vector3.one * 0.1f;
         head.GetComponent<HeadElement>().elementsLayer = elements;
+        head.GetComponent<HeadElement>().type = NorladorElement.Types.head;
         Make("Mesh", head.transform, Vector3.zero, Vector3.one * 0.1f, typeof(MeshRenderer));
         foreach (Vector3 axis in new[] { Vector3.right, -Vector3.right, Vector3.up, -Vector3.up, Vector3.forward, -Vector3.forward })
         {

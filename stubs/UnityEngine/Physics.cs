@@ -101,10 +101,11 @@ namespace UnityEngine
             return hit.collider != null;
         }
 
-        /// <summary>Slab test of a ray against a world box; the entry distance, or 0 from inside.</summary>
+        /// <summary>Slab test of a ray against a world box; the entry distance. As in Unity, a ray that
+        /// starts inside a box does not hit it.</summary>
         static float? Intersect((Vector3 center, Vector3[] axes) box, Vector3 origin, Vector3 dir)
         {
-            float near = 0, far = float.PositiveInfinity;
+            float near = float.NegativeInfinity, far = float.PositiveInfinity;
             Vector3 d = box.center - origin;
             foreach (Vector3 axis in box.axes)
             {
@@ -122,7 +123,7 @@ namespace UnityEngine
                 far = Math.Min(far, Math.Max(t1, t2));
                 if (near > far) return null;
             }
-            return near;
+            return near >= 0 ? near : (float?)null;
         }
 
         /// <summary>Separating-axis test of two world boxes.</summary>
