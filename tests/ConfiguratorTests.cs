@@ -41,6 +41,13 @@ public class ConfiguratorTests : SceneTest
         Press("Add Rod " + rod);
     }
 
+    /// <summary>1000 mm rods back and left from the first head, with their heads.</summary>
+    static void TwoArms()
+    {
+        AddRod(Vector3.zero, Back, "1000");
+        AddRod(Vector3.zero, Left, "1000");
+    }
+
     static string PartsList => Find<UsedElementsDisplay>().GetComponent<Text>().text;
 
     [Fact]
@@ -69,8 +76,7 @@ public class ConfiguratorTests : SceneTest
     [Fact]
     public void AddButtonsShowOnlyTheRodsThatFitTheGap()
     {
-        AddRod(Vector3.zero, Back, "1000");
-        AddRod(Vector3.zero, Left, "1000");
+        TwoArms();
         AddRod(new Vector3(0, 0, -Rod1000), Left, "1000");
         Select(Socket(new Vector3(-Rod1000, 0, 0), Back));
         Assert.Equal(new[] { true, false, false, false }, Buttons());
@@ -119,8 +125,7 @@ public class ConfiguratorTests : SceneTest
     [Fact]
     public void OverlapsAreOutlinedAsErrorsAndTheSelectionAsSelected()
     {
-        AddRod(Vector3.zero, Back, "1000");
-        AddRod(Vector3.zero, Left, "1000");
+        TwoArms();
         AddRod(new Vector3(0, 0, -Rod1000), Left, "1495");
         AddRod(new Vector3(-Rod1000, 0, 0), Back, "1495");
         Player.Step();
