@@ -10,7 +10,6 @@ namespace Lean.Touch
 {
     public class LeanFinger
     {
-        public int Index;
         public float Age;
         public bool StartedOverGui;
         public Vector2 StartScreenPosition, LastScreenPosition, ScreenPosition;
@@ -58,7 +57,7 @@ namespace Lean.Touch
                 else
                 {
                     bool overGui = EventSystem.current && EventSystem.current.IsPointerOverGameObject();
-                    Fingers.Add(new LeanFinger { Index = i, StartedOverGui = overGui, StartScreenPosition = points[i], LastScreenPosition = points[i], ScreenPosition = points[i] });
+                    Fingers.Add(new LeanFinger { StartedOverGui = overGui, StartScreenPosition = points[i], LastScreenPosition = points[i], ScreenPosition = points[i] });
                 }
             }
             if (Fingers.Count == 0) return;

@@ -29,7 +29,7 @@ namespace RLD
     }
 
     public enum Axis { X, Y, Z }
-    public enum ObjectRotationPivot { GroupCenter, IndividualCenter }
+    public enum ObjectRotationPivot { GroupCenter }
     public enum ObjectSelectReason { None, Click, ClickAppend, Delete }
     public enum ObjectSelectionManipSession { None, Object2ObjectSnap }
     public enum GizmoDragChannel { None, Offset, Rotation, Scale }
@@ -174,8 +174,7 @@ namespace RLD
             Vector3 center = GetWorldAABB().Center;
             foreach (GameObject go in GameObjectEx.FilterParentsOnly(SelectedObjects))
             {
-                Vector3 c = pivot == ObjectRotationPivot.GroupCenter ? center : ObjectBounds.CalcHierarchyWorldOBB(go, ObjectBounds.DefaultQConfig).Center;
-                go.transform.position = c + q * (go.transform.position - c);
+                go.transform.position = center + q * (go.transform.position - center);
                 go.transform.rotation = q * go.transform.rotation;
             }
         }
@@ -282,22 +281,20 @@ namespace RLD
     [Serializable]
     public class Hotkeys
     {
-        public string Name;
         public KeyCode Key;
-        public bool LCtrl, LShift, LAlt;
+        public bool LCtrl;
         public bool UseStrictMouseCheck, UseStrictModifierCheck;
-        readonly HotkeysStaticData staticData;
 
-        public Hotkeys(string name, HotkeysStaticData staticData) { Name = name; this.staticData = staticData; }
+        public Hotkeys(string name, HotkeysStaticData staticData) { }
 
         /// <summary>Key pressed this frame with the required modifiers held; strict checks refuse other
         /// held modifiers or mouse buttons. The stand-in has no text fields, so the UI check finds none.</summary>
         public bool IsActiveInFrame(bool checkForUIInteraction = true)
         {
             if (!Input.GetKeyDown(Key)) return false;
-            bool ctrl = Input.GetKey(KeyCode.LeftControl), shift = Input.GetKey(KeyCode.LeftShift), alt = Input.GetKey(KeyCode.LeftAlt);
-            if ((LCtrl && !ctrl) || (LShift && !shift) || (LAlt && !alt)) return false;
-            if (UseStrictModifierCheck && (ctrl != LCtrl || shift != LShift || alt != LAlt)) return false;
+            bool ctrl = Input.GetKey(KeyCode.LeftControl);
+            if (LCtrl && !ctrl) return false;
+            if (UseStrictModifierCheck && (ctrl != LCtrl || Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.LeftAlt))) return false;
             if (UseStrictMouseCheck && (Input.GetMouseButton(0) || Input.GetMouseButton(1) || Input.GetMouseButton(2))) return false;
             return true;
         }

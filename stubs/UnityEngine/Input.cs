@@ -82,7 +82,6 @@ namespace UnityEngine
         public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0f;
 
         public static int touchCount => touchList.Length;
-        public static Touch GetTouch(int index) => touchList[index];
         public static Touch[] touches => touchList.ToArray();
     }
 }

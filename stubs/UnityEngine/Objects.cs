@@ -30,10 +30,8 @@ namespace UnityEngine
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null, false);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
-            if (original is Material mat) return (T)(Object)new Material(mat);
             GameObject source = original is Component c ? c.gameObject : (GameObject)(Object)original;
             GameObject copy = Engine.Clone(source, parent, worldPositionStays);
             if (original is Component comp)
@@ -83,7 +81,6 @@ namespace UnityEngine
                 m_tag = value;
             }
         }
-        public bool CompareTag(string t) => m_tag == t;
 
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -133,8 +130,6 @@ namespace UnityEngine
         public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g && g.activeInHierarchy && g.name == name);
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             Engine.objects.Where(g => g && g.activeInHierarchy && g.tag == tag).ToArray();
-
-        public SceneManagement.Scene scene => SceneManagement.SceneManager.ByHandle(transform.root.gameObject.sceneHandle);
     }
 
     public class UnityException : Exception { public UnityException(string message) : base(message) { } }
@@ -151,7 +146,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public bool CompareTag(string t) => gameObject.CompareTag(t);
     }
 
     public class Behaviour : Component
@@ -163,7 +157,6 @@ namespace UnityEngine
             get => m_Enabled;
             set { if (m_Enabled == value) return; m_Enabled = value; if (gameObject != null) Engine.Refresh(gameObject, this); }
         }
-        public bool isActiveAndEnabled => live;
     }
 
     public class MonoBehaviour : Behaviour
@@ -175,7 +168,6 @@ namespace UnityEngine
             Engine.Advance(c);
             return c;
         }
-        public void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
         public void StopAllCoroutines() { foreach (Coroutine c in Engine.coroutines.Where(c => c.owner == this)) c.done = true; }
     }
 
@@ -191,8 +183,6 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame { }
     public sealed class WaitForFixedUpdate { }
-
-    public enum Space { World, Self }
 
     public class Transform : Component, IEnumerable
     {
@@ -241,7 +231,6 @@ namespace UnityEngine
             }
         }
         public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
-        public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint3x4(p);
 
         public Transform parent { get => m_Parent; set => SetParent(value, true); }
         public Transform root => m_Parent == null ? this : m_Parent.root;
@@ -269,13 +258,8 @@ namespace UnityEngine
             Engine.Refresh(gameObject);
         }
 
-        public void Translate(Vector3 v) => Translate(v, Space.Self);
-        public void Translate(Vector3 v, Space space) => position += space == Space.Self ? rotation * v : v;
-        public void Rotate(Vector3 axis, float angle, Space space)
-        {
-            if (space == Space.Self) axis = rotation * axis;
-            rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
+        /// <summary>Moves along the transform's own axes.</summary>
+        public void Translate(Vector3 v) => position += rotation * v;
         public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
     }
 

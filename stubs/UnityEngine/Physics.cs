@@ -55,7 +55,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string name) => Array.IndexOf(Tags.layers, name);
-        public static string LayerToName(int layer) => Tags.layers[layer] ?? "";
         public static int GetMask(params string[] names) =>
             names.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
     }

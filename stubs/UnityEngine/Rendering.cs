@@ -104,7 +104,6 @@ namespace UnityEngine
         public Texture2D(int width, int height) { Resize(width, height); }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
 
-        public Color GetPixel(int x, int y) => pixels[y * width + x];
         public void Apply() { }
 
         public void ReadPixels(Rect source, int destX, int destY)
@@ -168,8 +167,7 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture };
     }
 
     public static class Gizmos
@@ -193,6 +191,5 @@ namespace UnityEngine
     {
         public float alpha = 1f;
         public bool blocksRaycasts = true;
-        public bool interactable = true;
     }
 }

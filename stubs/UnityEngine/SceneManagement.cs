@@ -41,7 +41,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneAt(int index) => loaded[index];
         public static Scene GetActiveScene() => active;
         public static Scene GetSceneByName(string name) => loaded.FirstOrDefault(s => s.name == name);
-        internal static Scene ByHandle(int handle) => loaded.FirstOrDefault(s => s.handle == handle);
 
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneName, mode);
 
