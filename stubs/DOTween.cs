@@ -69,10 +69,10 @@ namespace DG.Tweening
         }
 
         public static Tweener To(Func<float> getter, Action<float> setter, float endValue, float duration) =>
-            Add(null, getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t);
+            Add(null, getter, setter, endValue, duration, Mathf.Lerp);
 
         public static Tweener To(Func<Vector3> getter, Action<Vector3> setter, Vector3 endValue, float duration) =>
-            Add(null, getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t);
+            Add(null, getter, setter, endValue, duration, Vector3.Lerp);
 
         /// <summary>Kills the tweens whose target or id is this; returns how many.</summary>
         public static int Kill(object targetOrId)
@@ -95,10 +95,10 @@ namespace DG.Tweening
     public static class ShortcutExtensions
     {
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
-            DOTween.Add(target, () => target.alpha, a => target.alpha = a, endValue, duration, (a, b, t) => a + (b - a) * t);
+            DOTween.Add(target, () => target.alpha, a => target.alpha = a, endValue, duration, Mathf.Lerp);
 
         public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration) =>
-            DOTween.Add(target, () => target.anchoredPosition, p => target.anchoredPosition = p, endValue, duration, (a, b, t) => a + (b - a) * t);
+            DOTween.Add(target, () => target.anchoredPosition, p => target.anchoredPosition = p, endValue, duration, (a, b, t) => Vector3.Lerp(a, b, t));
 
         public static int DOKill(this Component target) => DOTween.Kill(target);
     }

@@ -245,8 +245,8 @@ namespace RLD
 
         internal IEnumerable<Vector3> Corners()
         {
-            for (int i = 0; i < 8; i++)
-                yield return Center + Right * (i % 2 == 0 ? -Extents.x : Extents.x) + Up * ((i / 2) % 2 == 0 ? -Extents.y : Extents.y) + Look * (i / 4 == 0 ? -Extents.z : Extents.z);
+            foreach (Vector3 corner in ObjectBounds.UnitCubeCorners())
+                yield return Rotation * (local.Center + Vector3.Scale(corner, Size));
         }
 
         /// <summary>Grows this box, in its own rotation, to hold the other.</summary>
@@ -268,8 +268,15 @@ namespace RLD
         internal static IEnumerable<Vector3> RendererCorners(GameObject root)
         {
             foreach (Renderer r in root.GetComponentsInChildren<Renderer>().Where(r => r.enabled))
-                for (int i = 0; i < 8; i++)
-                    yield return r.transform.TransformPoint(new Vector3(i % 2 - 0.5f, (i / 2) % 2 - 0.5f, i / 4 - 0.5f));
+                foreach (Vector3 corner in UnitCubeCorners())
+                    yield return r.transform.TransformPoint(corner);
+        }
+
+        /// <summary>The corners of the unit cube about the origin.</summary>
+        internal static IEnumerable<Vector3> UnitCubeCorners()
+        {
+            for (int i = 0; i < 8; i++)
+                yield return new Vector3(i % 2 - 0.5f, (i / 2) % 2 - 0.5f, i / 4 - 0.5f);
         }
     }
 

@@ -168,7 +168,7 @@ namespace UnityEngine
             Engine.Advance(c);
             return c;
         }
-        public void StopAllCoroutines() { foreach (Coroutine c in Engine.coroutines.Where(c => c.owner == this)) c.done = true; }
+        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     public sealed class Coroutine

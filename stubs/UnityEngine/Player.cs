@@ -152,7 +152,7 @@ namespace UnityEngine
                 foreach (Transform child in go.transform.children.ToArray()) Refresh(child.gameObject);
         }
 
-        static void StopCoroutines(Behaviour b)
+        internal static void StopCoroutines(Behaviour b)
         {
             foreach (Coroutine c in coroutines.Where(c => c.owner == b)) c.done = true;
         }
@@ -180,7 +180,7 @@ namespace UnityEngine
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
             var copy = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
-            typeof(GameObject).GetField("m_tag", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy, source.tag);
+            copy.tag = source.tag;
             copy.layer = source.layer;
             if (!source.activeSelf) copy.SetActive(false);
             map[source] = copy;
