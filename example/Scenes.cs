@@ -15,13 +15,14 @@ using UnityEngine.UI;
 public static class Scenes
 {
     public const string Showroom = "Showroom", Second = "Second", Third = "Third";
-    public const string Look = "Look", Orbit = "Orbit", FreeLook = "FreeLook", Configurator = "Configurator";
+    public const string Inte = "Inte", Look = "Look", Orbit = "Orbit", FreeLook = "FreeLook", Configurator = "Configurator";
 
     public static void Register()
     {
         SceneManager.Register(Showroom, BuildShowroom);
         SceneManager.Register(Second, () => Product("Lamp", null).transform.position = new Vector3(0, 0, 2));
         SceneManager.Register(Third, () => Product("Sofa", null).transform.position = new Vector3(0, 0, 3));
+        SceneManager.Register(Inte, BuildInte);
         SceneManager.Register(Look, BuildLook);
         SceneManager.Register(Orbit, BuildOrbit);
         SceneManager.Register(FreeLook, BuildFreeLook);
@@ -82,11 +83,6 @@ public static class Scenes
         Transform prefabs = Prefabs();
         Camera cam = MainCamera(null, new Vector3(0, 2, -5));
         cam.transform.LookAt(new Vector3(0, 0.5f, 0));
-        InteCamera inte = cam.gameObject.AddComponent<InteCamera>();
-        inte.pivotPoint = inte.resetPosition = new Vector3(0, 0.5f, 0);
-        inte.resetRotation = cam.transform.eulerAngles;
-        inte.resetZoom = inte.distance = Vector3.Distance(cam.transform.position, inte.pivotPoint);
-        inte.doubleClickReset = true;
         new GameObject("EventSystem", typeof(EventSystem));
 
         GameObject config = new GameObject("Config", typeof(Config), typeof(RTSnapHelper));
@@ -147,6 +143,22 @@ public static class Scenes
 
         SceneLoader loader = new GameObject("Scene Loader", typeof(SceneLoader)).GetComponent<SceneLoader>();
         loader.OnStartActions.AddListener(() => loader.LoadScene(Second));
+    }
+
+    /// <summary>The orbit, pan and zoom camera around a product; a UI graphic at the bottom left blocks its input.</summary>
+    public static void BuildInte()
+    {
+        new GameObject("EventSystem", typeof(EventSystem));
+        Camera cam = MainCamera(null, new Vector3(0, 2, -5));
+        cam.transform.LookAt(new Vector3(0, 0.5f, 0));
+        InteCamera inte = cam.gameObject.AddComponent<InteCamera>();
+        inte.pivotPoint = inte.resetPosition = new Vector3(0, 0.5f, 0);
+        inte.resetRotation = cam.transform.eulerAngles;
+        inte.resetZoom = inte.distance = Vector3.Distance(cam.transform.position, inte.pivotPoint);
+        inte.doubleClickReset = true;
+        Instantiate(Product("Chair", Prefabs()), Vector3.zero);
+        Transform canvas = Make("Canvas", null, Vector3.zero, Vector3.one, typeof(RectTransform), typeof(Canvas)).transform;
+        Make("Button", canvas, new Vector3(100, 40, 0), Vector3.one, typeof(RectTransform), typeof(Image));
     }
 
     /// <summary>A look-around camera at an angle, turned by touch gestures or the mouse.</summary>

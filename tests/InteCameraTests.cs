@@ -7,7 +7,7 @@ public class InteCameraTests : SceneTest
     readonly Transform cam;
     readonly Vector3 start;
 
-    public InteCameraTests() : base(Scenes.Showroom)
+    public InteCameraTests() : base(Scenes.Inte)
     {
         inte = Find<InteCamera>();
         cam = inte.transform;

@@ -89,6 +89,7 @@ public class SelectionTests : SceneTest
     {
         Click(ShelfFront);
         Find<RTFocusHelper>().Focus();
+        Player.Step(100);
         Transform cam = Camera.main.transform;
         Vector3 center = new Vector3(2, 0.4f, 0);
         Near((center - cam.position).normalized, cam.forward);
