@@ -126,7 +126,7 @@ public static class Scenes
 
         GameObject help = Make("Help Panel", canvas, new Vector3(960, 540, 0), Vector3.one, typeof(RectTransform), typeof(CanvasGroup), typeof(Image), typeof(CanvasGroupEffects));
         help.GetComponent<CanvasGroup>().alpha = 0;
-        help.SetActive(false);
+        help.GetComponent<CanvasGroup>().blocksRaycasts = false;
 
         IntePanel side = Make("Side Panel", canvas, new Vector3(-150, 540, 0), Vector3.one, typeof(RectTransform), typeof(IntePanel)).GetComponent<IntePanel>();
         side.showPosition = new Vector3(150, 540, 0);

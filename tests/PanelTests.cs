@@ -14,7 +14,7 @@ public class PanelTests : SceneTest
         int shown = 0, hidden = 0;
         effects.onShow.AddListener(() => shown++);
         effects.onHide.AddListener(() => hidden++);
-        Assert.False(help.activeSelf);
+        help.SetActive(false);
 
         effects.FadeIn();
         Player.Step();
@@ -31,14 +31,15 @@ public class PanelTests : SceneTest
     }
 
     [Fact]
-    public void FadeSwapReversesAnUnfinishedFade()
+    public void FadeSwapShowsTheHiddenPanelAndReversesAnUnfinishedFade()
     {
         GameObject help = GameObject.Find("Canvas").transform.GetChild(3).gameObject;
         var effects = help.GetComponent<CanvasGroupEffects>();
         var group = help.GetComponent<CanvasGroup>();
 
-        effects.FadeIn();
+        effects.FadeSwap();
         Player.Step(10);
+        Assert.True(group.alpha > 0);
         effects.FadeSwap();
         Player.Step(30);
         Assert.Equal(0f, group.alpha);
