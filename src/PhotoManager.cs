@@ -58,7 +58,7 @@ public class PhotoManager : MonoBehaviour
         else
             bytes = screenShot.EncodeToJPG(jpgQuality);
 
-        string folderPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop), "Mellavio");
+        string folderPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Desktop, Environment.SpecialFolderOption.DoNotVerify), "Mellavio");
         if (!Directory.Exists(folderPath))
         {
             Directory.CreateDirectory(folderPath);

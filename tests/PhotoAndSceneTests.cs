@@ -13,7 +13,6 @@ public class PhotoAndSceneTests : SceneTest
     public void CapturePhotoWritesADecodablePhotoIntoTheDesktopFolder()
     {
         string home = Path.Combine(Path.GetTempPath(), "photo-home-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Path.Combine(home, "Desktop"));
         string oldHome = Environment.GetEnvironmentVariable("HOME");
         Environment.SetEnvironmentVariable("HOME", home);
         try
