@@ -240,6 +240,8 @@ public static class Scenes
         virtualCanvas.GetComponent<Canvas>().worldCamera = cam;
         virtualCanvas.gameObject.AddComponent<VirtualCanvas>();
 
+        // The buttons stand 40 apart on the virtual canvas, so each is less than 40 high.
+        var buttonSize = new Vector2(160, 36);
         var rods = new[] { ("Rod 1000", NorladorElement.Types.rod1000, 1f), ("Rod 1495", NorladorElement.Types.rod1495, 1.495f), ("Rod Custom", NorladorElement.Types.rodOther, 1f) };
         for (int i = 0; i < rods.Length; i++)
         {
@@ -255,11 +257,13 @@ public static class Scenes
             end.elementsLayer = elements;
 
             ButtonAdd add = Make("Add " + rods[i].Item1, virtualCanvas, new Vector3(0, 40 * i, 0), Vector3.one, typeof(RectTransform), typeof(Image), typeof(ButtonAdd)).GetComponent<ButtonAdd>();
+            add.GetComponent<RectTransform>().sizeDelta = buttonSize;
             add.prefab = rod.GetComponent<RodElement>();
             add.elementsLayer = elements;
             add.hoverLayer = hover;
         }
-        Make("Delete", virtualCanvas, new Vector3(0, -40, 0), Vector3.one, typeof(RectTransform), typeof(Image), typeof(ButtonDelete));
+        Make("Delete", virtualCanvas, new Vector3(0, -40, 0), Vector3.one, typeof(RectTransform), typeof(Image), typeof(ButtonDelete))
+            .GetComponent<RectTransform>().sizeDelta = buttonSize;
 
         Instantiate(head, Vector3.zero);
 

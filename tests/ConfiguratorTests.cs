@@ -30,7 +30,7 @@ public class ConfiguratorTests : SceneTest
 
     static void Press(string button)
     {
-        GameObject.Find(button).GetComponent<Button>().onClick.Invoke();
+        Click(GameObject.Find(button).transform.position);
         // Long enough for the camera pivot to settle on what was placed.
         Player.Step(60);
     }
@@ -139,7 +139,8 @@ public class ConfiguratorTests : SceneTest
         Assert.Equal((true, 0), (straight.GetComponent<cakeslice.Outline>().enabled, straight.GetComponent<cakeslice.Outline>().color));
 
         HeadElement head = HeadAt(Vector3.zero);
-        Click(head.transform.position);
+        // The rod's buttons cover the head's middle, so the click is on its top.
+        Click(head.transform.position + Vector3.up * 0.04f);
         Assert.Null(NorladorObject.activeObject);
         UnityEngine.Object.Instantiate(head).transform.position = head.transform.position;
         AddRod(new Vector3(0, 0, -Rod1000), Back, "1000");

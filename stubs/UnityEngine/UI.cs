@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Events, UnityEngine.UI and UnityEngine.EventSystems: events, the UI
-// components src reads, and a pointer raycast over screen-space UI (a graphic covers its
-// RectTransform's sizeDelta around its position, in screen pixels).
+// components src reads, a pointer raycast over UI (a graphic covers its RectTransform's sizeDelta
+// around its position: in screen pixels on a screen-space canvas, in its own scaled plane seen
+// through the canvas's worldCamera on a world-space one) and the input module's button clicks.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -84,28 +85,53 @@ namespace UnityEngine.EventSystems
     public class EventSystem : MonoBehaviour
     {
         public static EventSystem current { get; set; }
+        UI.Button pressed;
 
         void OnEnable() { current = this; }
         void OnDisable() { if (current == this) current = null; }
 
-        public bool IsPointerOverGameObject()
+        /// <summary>The input module: a left press and release over one button clicks it.</summary>
+        void Update()
         {
-            var results = new List<RaycastResult>();
-            RaycastAll(new PointerEventData(this) { position = Input.mousePosition }, results);
-            return results.Count > 0;
+            bool down = Input.GetMouseButtonDown(0), up = Input.GetMouseButtonUp(0);
+            if (!down && !up) return;
+            List<RaycastResult> hits = RaycastAt(Input.mousePosition);
+            UI.Button over = hits.Count > 0 ? hits[0].gameObject.GetComponentInParent<UI.Button>() : null;
+            if (down) pressed = over;
+            if (!up) return;
+            if (over && over == pressed) over.onClick.Invoke();
+            pressed = null;
         }
 
-        /// <summary>Graphics that take raycasts under the pointer on enabled screen-space canvases.</summary>
+        public bool IsPointerOverGameObject() => RaycastAt(Input.mousePosition).Count > 0;
+
+        internal List<RaycastResult> RaycastAt(Vector2 position)
+        {
+            var results = new List<RaycastResult>();
+            RaycastAll(new PointerEventData(this) { position = position }, results);
+            return results;
+        }
+
+        /// <summary>Graphics that take raycasts under the pointer on enabled canvases.</summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             foreach (UI.Graphic g in Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<UI.Graphic>().ToList())
             {
                 Canvas canvas = g.GetComponentInParent<Canvas>();
-                if (!g.enabled || !g.raycastTarget || !canvas || !canvas.enabled || canvas.renderMode == RenderMode.WorldSpace) continue;
+                if (!g.enabled || !g.raycastTarget || !canvas || !canvas.enabled) continue;
                 if (g.GetComponentsInParentAll<CanvasGroup>().Any(cg => !cg.blocksRaycasts)) continue;
                 Vector2 size = g.transform is RectTransform rt ? rt.sizeDelta : Vector2.zero;
-                Vector3 p = g.transform.position;
-                if (new Rect(p.x - size.x / 2, p.y - size.y / 2, size.x, size.y).Contains(eventData.position))
+                Vector3 p = (Vector3)eventData.position - g.transform.position;
+                if (canvas.renderMode == RenderMode.WorldSpace)
+                {
+                    // Where the pointer's ray meets the graphic's plane, in the graphic's own frame.
+                    Ray ray = canvas.worldCamera.ScreenPointToRay(eventData.position);
+                    float along = Vector3.Dot(ray.direction, g.transform.forward);
+                    float distance = along == 0 ? -1 : Vector3.Dot(g.transform.position - ray.origin, g.transform.forward) / along;
+                    if (distance < 0) continue;
+                    p = g.transform.worldToLocalMatrix.MultiplyPoint3x4(ray.GetPoint(distance));
+                }
+                if (Mathf.Abs(p.x) <= size.x / 2 && Mathf.Abs(p.y) <= size.y / 2)
                     raycastResults.Add(new RaycastResult { gameObject = g.gameObject });
             }
         }
