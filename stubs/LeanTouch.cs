@@ -38,13 +38,14 @@ namespace Lean.Touch
             List<Vector2> points = Input.touchCount > 0 ? Input.touches.Select(t => t.position).ToList()
                 : Input.GetMouseButton(0) ? new List<Vector2> { Input.mousePosition } : new List<Vector2>();
 
-            foreach (LeanFinger up in Fingers.Skip(points.Count).ToList())
+            // Fingers lifted this frame stay in Fingers while their taps and swipes are raised.
+            List<LeanFinger> lifted = Fingers.Skip(points.Count).ToList();
+            foreach (LeanFinger up in lifted.Where(f => f.Age <= TapThreshold))
             {
-                Fingers.Remove(up);
-                if (up.Age > TapThreshold) continue;
                 if (up.SwipeScreenDelta.magnitude >= SwipeThreshold) OnFingerSwipe?.Invoke(up);
                 else OnFingerTap?.Invoke(up);
             }
+            Fingers.RemoveAll(lifted.Contains);
             for (int i = 0; i < points.Count; i++)
             {
                 if (i < Fingers.Count)
@@ -56,7 +57,7 @@ namespace Lean.Touch
                 }
                 else
                 {
-                    bool overGui = EventSystem.current && EventSystem.current.IsPointerOverGameObject();
+                    bool overGui = EventSystem.current && EventSystem.current.RaycastAt(points[i]).Count > 0;
                     Fingers.Add(new LeanFinger { StartedOverGui = overGui, StartScreenPosition = points[i], LastScreenPosition = points[i], ScreenPosition = points[i] });
                 }
             }

@@ -74,6 +74,18 @@ public class ConfiguratorTests : SceneTest
     }
 
     [Fact]
+    public void AFingerThatStartsOnTheCanvasLeavesTheCameraStill()
+    {
+        Select(Socket(Vector3.zero, Left));
+        Transform pivot = Find("Camera Pivot").transform;
+        Quaternion view = pivot.rotation;
+        Vector2 button = Camera.main.WorldToScreenPoint(GameObject.Find("Add Rod 1000").transform.position);
+        Input.mousePosition = new Vector3(960, 1000, 0);
+        TouchCameraLookTests.Finger(button, button + new Vector2(100, 0), 20);
+        Near(view, pivot.rotation);
+    }
+
+    [Fact]
     public void AddButtonsShowOnlyTheRodsThatFitTheGap()
     {
         TwoArms();

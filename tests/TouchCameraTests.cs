@@ -51,6 +51,8 @@ public class TouchCameraLookTests : SceneTest
         Assert.True(camera.fieldOfView > 100.5f, camera.fieldOfView.ToString());
         Player.Step(200);
         Near(100f, camera.fieldOfView, 0.01f);
+        // Both fingers lifted at once are not read as one-finger swipes.
+        Near(start, cam.rotation);
     }
 
     [Fact]
