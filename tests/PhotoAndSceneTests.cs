@@ -40,8 +40,8 @@ public class PhotoAndSceneTests : SceneTest
             photo.photoSize = new Vector2(64, 32);
             photo.CapturePhoto();
             Player.Step(2);
-            Assert.True(image.LoadImage(File.ReadAllBytes(Directory.GetFiles(folder, "*.png").Single())));
-            Assert.Equal((64, 32), (image.width, image.height));
+            var png = StbImageSharp.ImageResult.FromMemory(File.ReadAllBytes(Directory.GetFiles(folder, "*.png").Single()), StbImageSharp.ColorComponents.RedGreenBlueAlpha);
+            Assert.Equal((64, 32, 255), (png.Width, png.Height, (int)png.Data[3]));
         }
         finally
         {

@@ -101,8 +101,10 @@ namespace UnityEngine
     /// <summary>Pixels run from the bottom row up, as in Unity.</summary>
     public class Texture2D : Texture
     {
+        readonly bool alpha = true;
+
         public Texture2D(int width, int height) { Resize(width, height); }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { alpha = format != TextureFormat.RGB24; }
 
         public void Apply() { }
 
@@ -111,7 +113,12 @@ namespace UnityEngine
             RenderTexture rt = RenderTexture.active;
             for (int y = 0; y < (int)source.height; y++)
                 for (int x = 0; x < (int)source.width; x++)
-                    pixels[(destY + y) * width + destX + x] = rt.pixels[((int)source.y + y) * rt.width + (int)source.x + x];
+                {
+                    Color c = rt.pixels[((int)source.y + y) * rt.width + (int)source.x + x];
+                    // A format without alpha keeps every pixel opaque.
+                    if (!alpha) c.a = 1;
+                    pixels[(destY + y) * width + destX + x] = c;
+                }
         }
 
         public bool LoadImage(byte[] data)
