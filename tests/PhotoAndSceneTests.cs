@@ -91,5 +91,8 @@ public class PhotoAndSceneTests : SceneTest
         loader.LoadFirstSceneFromBundle("showroom.bundle");
         Player.Step(2);
         Assert.Equal(1, Count("Sofa"));
+        Assert.Contains("Failed to load AssetBundle!", Logged(() => loader.LoadFirstSceneFromBundle("showroom.bundle")));
+        Player.Step(2);
+        Assert.Equal(1, Count("Sofa"));
     }
 }

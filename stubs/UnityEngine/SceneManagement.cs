@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.SceneManagement and AssetBundle. The host registers a builder per scene
 // name (its build list); a load runs the builder in the next frame, and an unload destroys the roots
-// that the scene's builder made. A bundle file is a text file, one scene path a line.
+// that the scene's builder made. A bundle file is a text file, one scene path a line; a file loads once.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -110,10 +110,21 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
+        static readonly HashSet<string> loadedFiles = new HashSet<string>();
         string[] scenePaths;
 
-        public static AssetBundle LoadFromFile(string path) =>
-            File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path), scenePaths = File.ReadAllLines(path).Where(l => l.Trim() != "").ToArray() } : null;
+        static AssetBundle() { Engine.Resetting += loadedFiles.Clear; }
+
+        public static AssetBundle LoadFromFile(string path)
+        {
+            if (!File.Exists(path)) return null;
+            if (!loadedFiles.Add(Path.GetFullPath(path)))
+            {
+                Debug.LogError("AssetBundle " + path + " is already loaded");
+                return null;
+            }
+            return new AssetBundle { name = Path.GetFileName(path), scenePaths = File.ReadAllLines(path).Where(l => l.Trim() != "").ToArray() };
+        }
 
         public string[] GetAllScenePaths() => scenePaths.ToArray();
     }
