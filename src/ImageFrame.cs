@@ -34,7 +34,7 @@ public class ImageFrame : MonoBehaviour
     {
         // A clone of a frame is itself a frame; returning here keeps the clone from making its own
         // handle and recursing.
-        ImageFrame parentFrame = transform.parent.GetComponent<ImageFrame>();
+        ImageFrame parentFrame = transform.parent ? transform.parent.GetComponent<ImageFrame>() : null;
         if (parentFrame)
         {
             return;

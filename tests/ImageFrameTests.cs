@@ -82,6 +82,14 @@ public class ImageFrameTests : SceneTest
     }
 
     [Fact]
+    public void AFrameAtTheSceneRootGetsAHandle()
+    {
+        var loose = new GameObject("Loose Frame", typeof(MeshRenderer), typeof(BoxCollider), typeof(ImageFrame));
+        Player.Step();
+        Assert.NotNull(loose.GetComponentInChildren<ImageHandle>());
+    }
+
+    [Fact]
     public void SelectingTheFrameSlidesTheBrandPanelInAndOthersOut()
     {
         Player.Step(30);
