@@ -121,6 +121,7 @@ public class InteCamera : MonoBehaviour {
 
         targetRot = transform.rotation;
         targetPos = target.position;
+        targetFov = GetComponent<Camera>().fieldOfView;
               
     }
 
@@ -163,14 +164,13 @@ public class InteCamera : MonoBehaviour {
             float axisX = Input.GetAxis("Mouse X");
             float axisY = Input.GetAxis("Mouse Y");
 
-            // One touch counts as the rotate button and two touches as the pan button.
+            // One touch counts as the rotate button and two touches pinch to zoom.
             bool key0Pressed = Input.GetKey(key0) || Input.touchCount == 1;
-            bool key1Pressed = Input.GetKey(key1) || Input.touchCount == 2;
+            bool key1Pressed = Input.GetKey(key1);
             bool pinch = Input.touchCount == 2;
 
             {
-                // Pan is tested first, so a two-finger touch pans and the pinch branch below is
-                // only reached through a mouse-free path that never sets key1Pressed.
+                // Pan is tested first, so holding the pan button while two fingers touch pans.
                 if (key1Pressed)
                 {
                     lastInputTime = Time.time;
@@ -218,9 +218,9 @@ public class InteCamera : MonoBehaviour {
                         {
                             Reset();
                             Debug.Log("2click");
-                            // Zeroing the time stops a third click from resetting again and lets
-                            // autorotation start after autoDelay.
-                            lastInputTime = 0f;
+                            // Setting the time back by doubleClickTime stops a third click from
+                            // resetting again; autorotation starts doubleClickTime before autoDelay.
+                            lastInputTime = Time.time - doubleClickTime;
                         }
                     }
                     else
@@ -258,6 +258,10 @@ public class InteCamera : MonoBehaviour {
                 targetZoom = Mathf.Max(0.1f, targetZoom);
                 // The final clamp overrides the 0.1 floor whenever zoomMin is above 0.1.
                 targetZoom = Mathf.Clamp( targetZoom, zoomMin, zoomMax );
+                if( mode == Modes.pano )
+                {
+                    targetFov = Mathf.Clamp( targetFov - Input.GetAxis("Mouse ScrollWheel") * fovSpeed, fovMin, fovMax );
+                }
             }
 
            
@@ -296,7 +300,7 @@ public class InteCamera : MonoBehaviour {
         transform.rotation = Quaternion.Slerp(transform.rotation, targetRot, rotateSmoothing);
         target.position = Vector3.Lerp(target.position, targetPos, moveSmoothing);
         if(mode == Modes.pano)
-            GetComponent<Camera>().fieldOfView = Mathf.Lerp(GetComponent<Camera>().fieldOfView, targetZoom, moveSmoothing);
+            GetComponent<Camera>().fieldOfView = Mathf.Lerp(GetComponent<Camera>().fieldOfView, targetFov, moveSmoothing);
         else {
             // This is the same exponential smoothing as Lerp, applied to distance.
             distance = moveSmoothing*targetZoom+(1-moveSmoothing)*distance;

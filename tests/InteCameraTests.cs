@@ -55,16 +55,17 @@ public class InteCameraTests : SceneTest
     }
 
     [Fact]
-    public void TwoTouchesPan()
+    public void TwoTouchesZoom()
     {
+        float distance = (start - Pivot).magnitude;
         Input.SetTouches(new Vector2(900, 500), new Vector2(1000, 500));
-        Input.SetAxis("Mouse X", 1);
+        Input.SetAxis("Mouse Y", 1);
         Player.Step(5);
         Input.SetTouches();
-        Input.SetAxis("Mouse X", 0);
+        Input.SetAxis("Mouse Y", 0);
         Player.Step(100);
-        Assert.True(Pivot.x < -0.5f, Pivot.ToString());
-        Near(0.5f, Pivot.y);
+        Near(new Vector3(0, 0.5f, 0), Pivot);
+        Assert.True(inte.distance > distance + 0.5f, inte.distance.ToString());
     }
 
     [Fact]
@@ -138,7 +139,7 @@ public class InteCameraTests : SceneTest
         inte.ModePano();
         Input.SetAxis("Mouse ScrollWheel", -1);
         Player.Step(100);
-        Near(inte.zoomMax, Camera.main.fieldOfView, 0.01f);
+        Near(inte.fovMax, Camera.main.fieldOfView, 0.01f);
         float yaw = cam.eulerAngles.y;
         Input.SetAxis("Mouse ScrollWheel", 0);
         Drag(KeyCode.Mouse0, 1, 0, 10);
