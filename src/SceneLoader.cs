@@ -77,6 +77,8 @@ public class SceneLoader : MonoBehaviour
         for (int i = 1; i < SceneManager.sceneCount; i++)
         {
             Debug.LogWarning("UNLOAD: " + SceneManager.GetSceneAt(i).name);
+            // Forgotten now, so a scene of the same name can be loaded again before this one goes.
+            loadedScenes.Remove(SceneManager.GetSceneAt(i));
             SceneManager.UnloadSceneAsync(SceneManager.GetSceneAt(i));
         }
     }
@@ -90,6 +92,9 @@ public class SceneLoader : MonoBehaviour
 
     public void LoadFirstSceneFromBundle(string bundleName)
     {
+        // The previous bundle is let go, keeping what it loaded, so it can be loaded again.
+        if (bundle != null)
+            bundle.Unload(false);
         try
         {
             // Bundles are read from StreamingAssets; a failure is logged and leaves the bundle

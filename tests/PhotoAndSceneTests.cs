@@ -68,6 +68,9 @@ public class PhotoAndSceneTests : SceneTest
         loader.ChangeScene(Scenes.Third);
         Player.Step(2);
         Assert.Equal((0, 1), (Count("Lamp"), Count("Sofa")));
+        loader.ChangeScene(Scenes.Third);
+        Player.Step(2);
+        Assert.Equal((1, 2), (Count("Sofa"), SceneManager.sceneCount));
 
         loader.LoadScene(Scenes.Second);
         Player.Step(2);
@@ -91,8 +94,8 @@ public class PhotoAndSceneTests : SceneTest
         loader.LoadFirstSceneFromBundle("showroom.bundle");
         Player.Step(2);
         Assert.Equal(1, Count("Sofa"));
-        Assert.Contains("Failed to load AssetBundle!", Logged(() => loader.LoadFirstSceneFromBundle("showroom.bundle")));
+        loader.LoadFirstSceneFromBundle("showroom.bundle");
         Player.Step(2);
-        Assert.Equal(1, Count("Sofa"));
+        Assert.Equal(2, Count("Sofa"));
     }
 }

@@ -112,20 +112,29 @@ namespace UnityEngine
     {
         static readonly HashSet<string> loadedFiles = new HashSet<string>();
         string[] scenePaths;
+        string file;
 
         static AssetBundle() { Engine.Resetting += loadedFiles.Clear; }
 
         public static AssetBundle LoadFromFile(string path)
         {
             if (!File.Exists(path)) return null;
-            if (!loadedFiles.Add(Path.GetFullPath(path)))
+            string file = Path.GetFullPath(path);
+            if (!loadedFiles.Add(file))
             {
                 Debug.LogError("AssetBundle " + path + " is already loaded");
                 return null;
             }
-            return new AssetBundle { name = Path.GetFileName(path), scenePaths = File.ReadAllLines(path).Where(l => l.Trim() != "").ToArray() };
+            return new AssetBundle { name = Path.GetFileName(path), file = file, scenePaths = File.ReadAllLines(path).Where(l => l.Trim() != "").ToArray() };
         }
 
         public string[] GetAllScenePaths() => scenePaths.ToArray();
+
+        /// <summary>Frees the file for another load; scenes already loaded from it stay.</summary>
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            loadedFiles.Remove(file);
+            destroyed = true;
+        }
     }
 }
