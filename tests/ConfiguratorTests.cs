@@ -74,6 +74,15 @@ public class ConfiguratorTests : SceneTest
     }
 
     [Fact]
+    public void AfterTheSceneIsLoadedAgainTheButtonsStillFollowTheSelection()
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.Configurator);
+        Player.Step();
+        Select(Socket(Vector3.zero, Left));
+        Assert.Equal(new[] { true, true, false, false }, Buttons());
+    }
+
+    [Fact]
     public void AFingerThatStartsOnTheCanvasLeavesTheCameraStill()
     {
         Select(Socket(Vector3.zero, Left));

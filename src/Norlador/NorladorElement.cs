@@ -34,6 +34,11 @@ namespace Norlador {
 
         protected virtual void OnDeleteClicked (VirtualButton sender) {}
 
+        protected override void OnDestroy () {
+            base.OnDestroy();
+            VirtualButton.Clicked -= OnDeleteClicked;
+        }
+
         // WYLĄCZNIE GŁOWICY Z SCENY
         protected override void OnMouseUpAsButton () {
             base.OnMouseUpAsButton();

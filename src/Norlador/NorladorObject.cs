@@ -77,7 +77,7 @@ namespace Norlador {
         protected virtual void Update () {}
 
         // SPRZĄTANIE — WYZEROWANIE OBECNIE MODYFIKOWANEGO OBIEKTU ITP
-        private void OnDestroy () {
+        protected virtual void OnDestroy () {
             HoverRaycast.UnClick -= UnClickMe;
             UnClickMe();
         }

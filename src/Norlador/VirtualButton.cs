@@ -27,6 +27,10 @@ namespace Norlador {
         }
         protected virtual void OnNewActiveObject (NorladorObject sender) {}
 
+        private void OnDestroy () {
+            NorladorObject.NewActiveObjectEvent -= OnNewActiveObject;
+        }
+
         // ROBIĘ CZĘŚĆ ROZGRYWANIA EVENTÓW NA DOWOLNY BUTTON (I NA RAZIE NA KLIKNIĘCIE)
         // VIRTUALBUTTON
 

@@ -133,10 +133,17 @@ namespace UnityEngine
     }
 
     public class UnityException : Exception { public UnityException(string message) : base(message) { } }
+    public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
 
     public class Component : Object
     {
-        public GameObject gameObject { get; internal set; }
+        GameObject m_GameObject;
+        /// <summary>Throws once the component is destroyed, as Unity does for a handler left on a static event.</summary>
+        public GameObject gameObject
+        {
+            get => destroyed ? throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.") : m_GameObject;
+            internal set => m_GameObject = value;
+        }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
