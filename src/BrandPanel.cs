@@ -8,6 +8,7 @@ using UnityEngine.UI;
 public class BrandPanel : IntePanel
 {
     private ImageFrame currentFrame;
+    private Sprite sprite;
 
     [Tooltip("Pole tytułu danej ramki")]
     public Text title;
@@ -53,8 +54,10 @@ public class BrandPanel : IntePanel
         title.text = currentFrame.title;
 
         Texture tex = currentFrame.GetComponent<Renderer>().material.mainTexture;
-        // Makes a new sprite on every refresh; the cast requires the frame texture to be a
-        // Texture2D.
-        image.sprite = Sprite.Create((Texture2D)tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+        // Makes a new sprite on every refresh and destroys the one before; the cast requires the
+        // frame texture to be a Texture2D.
+        if (sprite)
+            Destroy(sprite);
+        image.sprite = sprite = Sprite.Create((Texture2D)tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
     }
 }

@@ -27,8 +27,10 @@ public class Config : MonoBehaviour {
 
     public void SetSnappingRange(string value )
     {
-        // float.Parse throws on text that is empty or not a number.
-        s_snappingRange = float.Parse( value );
+        // Text that is empty or not a number leaves the range as it was.
+        float range;
+        if ( float.TryParse( value, out range ) )
+            s_snappingRange = range;
     }
 
     #endregion

@@ -39,6 +39,10 @@ public class MeasureManager : MonoBehaviour
         }
 
         OBB obb = CalcHierarchyCollectionWorldOBB(selectedObjects);
+        if (!obb.IsValid)
+        {
+            return;
+        }
 
         // Each label sits just outside the box on its own side: 5 cm in front or to the side, 10
         // cm above.

@@ -30,6 +30,10 @@ namespace Norlador {
         // KLIKNIĘCIE W PRZYCISK
         protected override void OnButtonClick () {
             base.OnButtonClick();
+            if(!NorladorObject.activeObject) {
+                Debug.LogError("ButtonAdd: Kliknięto, ale nie ma NorladorObject.activeObject");
+                return;
+            }
             NorladorElement.Types requestType = prefab.type;
 
             // sprawdzamy czy pod obecnym obiektem nie ma już jakiegoś obiektu
@@ -74,10 +78,6 @@ namespace Norlador {
             }
 
             // ustawiamy nowy obiekt na miejsce starego
-            if(!NorladorObject.activeObject) {
-                Debug.LogError("ButtonAdd: Kliknięto, ale nie ma NorladorObject.activeObject");
-                return;
-            }
             result.transform.position = NorladorObject.activeObject.transform.position;
             result.transform.rotation = NorladorObject.activeObject.transform.rotation;
             
@@ -135,7 +135,7 @@ namespace Norlador {
                     if(float.IsInfinity(requestedLength) || requestedLength <= 0) {
                         gameObject.SetActive(false);
                     }
-                    else if(Mathf.Approximately(requestedLength * 1000, 1000) || Mathf.Approximately(requestedLength * 1000, 1495)) {
+                    else if(Mathf.Round(requestedLength * 1000) == 1000 || Mathf.Round(requestedLength * 1000) == 1495) {
                         gameObject.SetActive(false);
                     }
                     else {

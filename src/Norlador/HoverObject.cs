@@ -31,8 +31,8 @@ namespace Norlador {
             base.Update();
 
             if(mouseOver || clicked) {
-                if(color.a < 0.5f) {
-                    // With fadeSpeed 10, fading in to alpha 0.5 takes about 0.05 s.
+                if(color.a < baseAlpha) {
+                    // With fadeSpeed 10, fading in to a baseAlpha of 0.5 takes about 0.05 s.
                     color.a += Time.deltaTime * fadeSpeed;
                 }
                 if(color.a > baseAlpha) {
