@@ -89,8 +89,7 @@ public class CanvasGroupEffects : MonoBehaviour {
     {
         // A panel that is showing or already shown fades out; one that is hiding or hidden fades
         // in.
-        JOBS ejobs = job;
-        switch(ejobs)
+        switch(job)
         {
             case JOBS.hide: case JOBS.hiding:
                 FadeIn();

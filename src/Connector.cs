@@ -12,7 +12,7 @@ public class Connector : MonoBehaviour {
 
     private bool IsMatchCollider(Collider other)
     {
-        Connector otherConnector = other.GetComponent<Connector>() as Connector;
+        Connector otherConnector = other.GetComponent<Connector>();
         if( otherConnector == null )
         {
             return false;
