@@ -42,14 +42,14 @@ namespace Norlador {
             // Other types not in ignoreTypes are killed once the new element is placed.
             Collider[] cols = Physics.OverlapSphere(NorladorObject.activeObject.transform.position, 0.01f, elementsLayer);
             foreach(Collider col in cols) {
-                NorladorElement me = col.GetComponent<NorladorElement>();
-                if(me) {
-                    if(me.type == requestType) {
-                        Debug.Log("ButtonAdd: Jest już obiekt(" + me.name + ") typu(" + requestType + ")");
+                NorladorElement element = col.GetComponent<NorladorElement>();
+                if(element) {
+                    if(element.type == requestType) {
+                        Debug.Log("ButtonAdd: Jest już obiekt(" + element.name + ") typu(" + requestType + ")");
                         return;
                     }
-                    else if(!ignoreTypes.Contains(me.type)) {
-                        norladorInside.Add(me);
+                    else if(!ignoreTypes.Contains(element.type)) {
+                        norladorInside.Add(element);
                     }
                 }
             }
@@ -57,15 +57,15 @@ namespace Norlador {
             // szukamy wybranego obiektu na cmentarzu
             NorladorElement result;
             // Reuse a buried element of this type before instantiating.
-            NorladorObject mo = NorladorObject.cementary.Find((o) => {
+            NorladorObject buried = NorladorObject.cementary.Find((o) => {
                 return o is NorladorElement && ((NorladorElement)o).type == requestType;
             });
 
             // jeśli jest zespawnowany jakiś wybrany obiekt, to go respawnujemy
             // jeśli nie ma, to instancjujemy
-            if(mo) {
-                mo.Respawn();
-                result = (NorladorElement)mo;
+            if(buried) {
+                buried.Respawn();
+                result = (NorladorElement)buried;
             }
             else {
                 result = Instantiate(prefab);

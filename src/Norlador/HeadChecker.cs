@@ -42,13 +42,13 @@ namespace Norlador {
             Debug.Log("HeadChecker(" + name + ") → " + cols.Length);
 
             foreach(Collider col in cols) {
-                NorladorElement me = col.GetComponent<NorladorElement>();
-                if(!me) {
+                NorladorElement element = col.GetComponent<NorladorElement>();
+                if(!element) {
                     continue;
                 }
                 else {
-                    if(me.type == prefab.type) {
-                        Debug.Log("HeadChecker(" + name + ") → Znalazł głowicę(" + me.name + ")");
+                    if(element.type == prefab.type) {
+                        Debug.Log("HeadChecker(" + name + ") → Znalazł głowicę(" + element.name + ")");
                         return;
                     }
                 }
@@ -60,26 +60,26 @@ namespace Norlador {
             Debug.Log("HeadChecker(" + name + ") → Nie znalazł głowicy");
 
             // szukamy jakiejś głowicy w smentarzu
-            NorladorElement me;
-            NorladorObject mo = NorladorObject.cementary.Find((o) => {
+            NorladorElement element;
+            NorladorObject buried = NorladorObject.cementary.Find((o) => {
                 return o is NorladorElement && ((NorladorElement)o).type == prefab.type;
             });
 
             // jest głowica na cmentarzu, więc ją respawnujemy
             // jeśli nie ma głowicy na cmentarzu, to instancjujemy
-            if(mo) {
-                mo.Respawn();
-                me = (NorladorElement)mo;
+            if(buried) {
+                buried.Respawn();
+                element = (NorladorElement)buried;
             }
             else {
-                me = Instantiate(prefab);
+                element = Instantiate(prefab);
             }
             Debug.Log("HeadChecker(" + name + ") → Position: " + transform.position);
-            me.transform.position = transform.position;
-            me.transform.rotation = transform.rotation;
+            element.transform.position = transform.position;
+            element.transform.rotation = transform.rotation;
 
             // Camera focus moves to the placed head.
-            FocusFollowing.target = me.transform;
+            FocusFollowing.target = element.transform;
         }
 
         private void OnDrawGizmosSelected () {
